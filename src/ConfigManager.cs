@@ -1,0 +1,52 @@
+namespace ObreRia
+{
+    using System.IO;
+    using Newtonsoft.Json;
+
+    public class ConfigManager
+    {
+        private string configFilePath;
+
+        public ConfigManager(string filePath)
+        {
+            configFilePath = filePath;
+            EnsureConfigFileExists();
+        }
+
+        public AppConfig LoadConfig()
+        {
+            if (File.Exists(configFilePath))
+            {
+                string json = File.ReadAllText(configFilePath);
+                return JsonConvert.DeserializeObject<AppConfig>(json);
+            }
+            else
+            {
+                AppConfig config = new AppConfig();
+                SaveConfig(config);
+                return config;
+            }
+        }
+
+        public void SaveConfig(AppConfig config)
+        {
+            string json = JsonConvert.SerializeObject(config, Formatting.Indented);
+            File.WriteAllText(configFilePath, json);
+        }
+
+        private void EnsureConfigFileExists()
+        {
+            string directory = Path.GetDirectoryName(configFilePath);
+            if (!Directory.Exists(directory))
+            {
+                Directory.CreateDirectory(directory);
+            }
+
+            if (!File.Exists(configFilePath))
+            {
+                AppConfig config = new AppConfig();
+                SaveConfig(config); // Automatically creates and saves the default config
+            }
+        }
+    }
+}
