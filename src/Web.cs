@@ -10,8 +10,8 @@ namespace ObreRia
 {
     public class Web
     {
-        private static string base_url = "https://api.tagservice.example";
-        private static string authorization = "YOUR_API_TOKEN";
+        public static string base_url = "https://api.tagservice.example";
+        public static string authorization = "YOUR_API_TOKEN";
 
         public async static Task<TagInfo> GetTagInfo(string serial)
         { 
