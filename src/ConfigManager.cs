@@ -36,7 +36,7 @@ namespace ObreRia
 
         private void EnsureConfigFileExists()
         {
-            string directory = Path.GetDirectoryName(configFilePath);
+            string directory = Path.GetDirectoryName(Path.GetFullPath(configFilePath));
             if (!Directory.Exists(directory))
             {
                 Directory.CreateDirectory(directory);

@@ -20,6 +20,10 @@ namespace ObreRia.Tests
             Assert.Equal("token", config.AuthToken);
             Assert.Equal("org", config.OrgID);
             Assert.Equal("5080", config.LastPortNum);
+
+            string bareName = Guid.NewGuid() + ".json";
+            Assert.Null(new ConfigManager(bareName).LoadConfig().AuthToken);
+            File.Delete(bareName);
         }
     }
 }
