@@ -44,8 +44,7 @@ namespace ObreRia
 
             if (!File.Exists(configFilePath))
             {
-                AppConfig config = new AppConfig();
-                SaveConfig(config); // Automatically creates and saves the default config
+                SaveConfig(new AppConfig()); // Automatically creates and saves the default config
             }
         }
     }
